@@ -1,0 +1,7 @@
+namespace PnxDollops
+{
+	/// <summary>The options the page hands to Init; nothing in them is read.</summary>
+	public class WpOptions
+	{
+	}
+}
