@@ -103,7 +103,7 @@ namespace WPEyes
         public EyesFollow MoveToElement(jQueryObject el)
         {
             // Aims a third of the way across the element (EyesOffsetHorz) and 18px below its top;
-            // a 300px-wide element at left 100 gives x = 200.
+            // a 300px-wide element at left 100 gives x = 199.
             return MoveTo(el.GetOffset().Left + Number.ParseInt(el.GetWidth() * EyesOffsetHorz),
                         el.GetOffset().Top + MarginBottom);
         }
@@ -117,11 +117,9 @@ namespace WPEyes
 				if (Acting == false)
 				{
 					UnfollowMouse();
-					// The int cast applies to Math.Random() before multiplying, so both
-					// coordinates come out as 0.
 					MoveTo(
-                        Number.ParseInt((int)Math.Random() * Window.InnerWidth), 
-                        Number.ParseInt((int)Math.Random() * Window.InnerHeight));
+                        Number.ParseInt(Math.Random() * Window.InnerWidth), 
+                        Number.ParseInt(Math.Random() * Window.InnerHeight));
 					Element.FadeOut(FadeOut);
 				}
 			}, 200);
@@ -270,34 +268,32 @@ namespace WPEyes
             int ang1Y = MouseY + yScroll - q1T;
 			int ang1X = MouseX - q1L;
 
-			// Math.Atan2 is truncated to whole radians before conversion, so angles come in
-			// 57.3-degree steps.
-			_angle1 = (int) Math.Atan2(ang1Y, ang1X) * 180 / Math.PI;
+			_angle1 = Math.Atan2(ang1Y, ang1X) * 180 / Math.PI;
 
             int ang2Y = MouseY + yScroll - q2T;
 			int ang2X = MouseX - q2L;
 
-			_angle2 = (int) Math.Atan2(ang2Y, ang2X)*180/Math.PI;
+			_angle2 = Math.Atan2(ang2Y, ang2X)*180/Math.PI;
 
 			var br = EyeBalls.GetOffset();
 
 			// Inside the radius the pupil offset grows with distance; outside it is fixed at 10px.
 			// The 6 centres the 12px pupil image.
 			int q1Td = (int) (_d1 < radius
-			            	?  q1T - 6 + (_d1/Dv*(int) Math.Sin(_angle1*Math.PI/180))
-			            	: q1T - 6 + 10*(int) Math.Sin(_angle1*Math.PI/180));
+			            	?  q1T - 6 + (_d1/Dv*Math.Sin(_angle1*Math.PI/180))
+			            	: q1T - 6 + 10*Math.Sin(_angle1*Math.PI/180));
 
 			int q1Ld = (int) (_d1 < radius
-                            ? q1L - 6 + (_d1 / Dv * (int)Math.Cos(_angle1 * Math.PI / 180))
-        	            	: q1L - 6 + 10*(int) Math.Cos(_angle1*Math.PI/180));
+                            ? q1L - 6 + (_d1 / Dv * Math.Cos(_angle1 * Math.PI / 180))
+        	            	: q1L - 6 + 10*Math.Cos(_angle1*Math.PI/180));
 
 			int q2Td = (int) (_d2 < radius 
-			            ? q2T - 6 + (_d2 / Dv * (int)Math.Sin(_angle2 * Math.PI / 180))
-            	    	: q2T - 6 + 10*(int) Math.Sin(_angle2*Math.PI/180));
+			            ? q2T - 6 + (_d2 / Dv * Math.Sin(_angle2 * Math.PI / 180))
+            	    	: q2T - 6 + 10*Math.Sin(_angle2*Math.PI/180));
 
 			int q2Ld = (int) (_d2 < radius
-                ? q2L - 6 + (_d2 / Dv * (int)Math.Cos(_angle2 * Math.PI / 180))
-	            : q2L - 6 + 10*(int) Math.Cos(_angle2*Math.PI/180));
+                ? q2L - 6 + (_d2 / Dv * Math.Cos(_angle2 * Math.PI / 180))
+	            : q2L - 6 + 10*Math.Cos(_angle2*Math.PI/180));
 
 			// Converts page coordinates to coordinates relative to the eyeball container.
 			Pupil1.CSS("top", (q1Td - br.Top) + "px");
