@@ -95,9 +95,15 @@ public class JobTests
 		AssertNear(box, 200, 600);
 		Page.Advance(1500);
 		AssertNear(box, 699, 118);
-		Page.Advance(12000);
-		int cell = (box.GetOffset().Left + 34 - 149 + 100) / 200;
-		AssertNear(box, 149 + cell * 200, 318 + cell * 100);
+		// The eyes wander on to a random cell every 3 to 9 s; look until they rest at one.
+		bool atCell = false;
+		for (int t = 0; t < 12000 && !atCell; t += 100)
+		{
+			Page.Advance(100);
+			int x = box.GetOffset().Left + 34 - 149, y = box.GetOffset().Top + 51 - 318, cell = (x + 100) / 200;
+			atCell = System.Math.Abs(x - cell * 200) < 12 && System.Math.Abs(y - cell * 100) < 12;
+		}
+		Assert.True(atCell);
 	}
 
 	[Fact]
