@@ -17,7 +17,7 @@ namespace WPEyes
 			get
 			{
 				// Targets the first h3 whose text contains "Donation"; with none on the page,
-				// MoveToElement would read offsets of an empty selection.
+				// MoveNext skips it and wanders on to the cells.
 				return jQuery.Select("h3:contains('Donation')");
 			}
 		}
@@ -81,7 +81,7 @@ namespace WPEyes
 			{
 				if (TrackingDone)
 				{
-					MoveToElement(el);
+					if (el.Length > 0) MoveToElement(el);
                     // After arriving, wanders to a random cell every 3 to 9 seconds; if still
                     // moving, retries after the same delay.
                     MoveNext(Formulas.RandomOf(6000) + 3000, RandomPlace);
