@@ -61,6 +61,7 @@ namespace WPEyes
 		{
 			if (_eyes != null)
 			{
+				Window.ClearTimeout(_eyes._nxtTmr);
 				_eyes.HideEyes();
 				_eyes.Element.Remove();
 				_eyes = null;
