@@ -174,8 +174,7 @@ namespace WPEyes
 
 		private void PushEyes()
 		{
-			var pt = new EyesPoint(_here.X,_here.Y).Collect(this);
-			_pointStack.Add(pt);
+			_pointStack.Add(new EyesPoint(_here.X,_here.Y).Collect(this));
 		}
 
 		private void PopPupils(int ms)
@@ -251,10 +250,10 @@ namespace WPEyes
 			// 52px from the left edge.
 			int radius = 17;
 
-			int q1T = Number.ParseInt(eTop) + radius;
-			int q1L = Number.ParseInt(eLeft) + radius;
-			int q2T = Number.ParseInt(eTop) + radius;
-			int q2L = Number.ParseInt(eLeft) + 52;
+			int q1T = eTop + radius;
+			int q1L = eLeft + radius;
+			int q2T = eTop + radius;
+			int q2L = eLeft + 52;
 
 			int ydist1 = MouseY + yScroll - q1T;
 			int xdist1 = MouseX - q1L;
@@ -265,15 +264,8 @@ namespace WPEyes
 
 			_d2 = (int) Math.Sqrt(ydist2 * ydist2 + xdist2 * xdist2);
 
-            int ang1Y = MouseY + yScroll - q1T;
-			int ang1X = MouseX - q1L;
-
-			_angle1 = Math.Atan2(ang1Y, ang1X) * 180 / Math.PI;
-
-            int ang2Y = MouseY + yScroll - q2T;
-			int ang2X = MouseX - q2L;
-
-			_angle2 = Math.Atan2(ang2Y, ang2X)*180/Math.PI;
+			_angle1 = Math.Atan2(ydist1, xdist1) * 180 / Math.PI;
+			_angle2 = Math.Atan2(ydist2, xdist2)*180/Math.PI;
 
 			var br = EyeBalls.GetOffset();
 

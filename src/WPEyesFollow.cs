@@ -30,8 +30,7 @@ namespace WPEyes
 				// The upper bound is one less than the cell count; with no cells in #content it
 				// goes negative.
 				var num = Formulas.RandomOf(allTd.Length - 1);
-				var random = allTd.Eq(num);
-				return random;
+				return allTd.Eq(num);
 			}
 		}
 
