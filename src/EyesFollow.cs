@@ -15,7 +15,7 @@ namespace WPEyes
 	    /// Divisor that scales a pupil's offset when the pointer is inside an eye's radius; larger
 	    /// values keep the pupil nearer the centre.
 	    /// </summary>
-	    private const double Dv = 1.7;
+	    private const double PupilOffsetDivisor = 1.7;
 		private static string PluginPath = "/wp-content/plugins/wordpress-eyesfollow-plugin/Eyes";
 
 	    private static readonly string EyeballsImg = PluginPath + "/eye2.gif";
@@ -133,9 +133,9 @@ namespace WPEyes
                Stare(350);
         }
 
-        public EyesFollow Flirting(bool ic)
+        public EyesFollow Flirting(bool flirting)
         {
-            _doFlirting = ic;
+            _doFlirting = flirting;
             return this;
         }
 
@@ -272,19 +272,19 @@ namespace WPEyes
 			// Inside the radius the pupil offset grows with distance; outside it is fixed at 10px.
 			// The 6 centres the 12px pupil image.
 			int q1Td = (int) (_d1 < radius
-			            	?  q1T - 6 + (_d1/Dv*Math.Sin(_angle1*Math.PI/180))
+			            	?  q1T - 6 + (_d1/PupilOffsetDivisor*Math.Sin(_angle1*Math.PI/180))
 			            	: q1T - 6 + 10*Math.Sin(_angle1*Math.PI/180));
 
 			int q1Ld = (int) (_d1 < radius
-                            ? q1L - 6 + (_d1 / Dv * Math.Cos(_angle1 * Math.PI / 180))
+                            ? q1L - 6 + (_d1 / PupilOffsetDivisor * Math.Cos(_angle1 * Math.PI / 180))
         	            	: q1L - 6 + 10*Math.Cos(_angle1*Math.PI/180));
 
 			int q2Td = (int) (_d2 < radius 
-			            ? q2T - 6 + (_d2 / Dv * Math.Sin(_angle2 * Math.PI / 180))
+			            ? q2T - 6 + (_d2 / PupilOffsetDivisor * Math.Sin(_angle2 * Math.PI / 180))
             	    	: q2T - 6 + 10*Math.Sin(_angle2*Math.PI/180));
 
 			int q2Ld = (int) (_d2 < radius
-                ? q2L - 6 + (_d2 / Dv * Math.Cos(_angle2 * Math.PI / 180))
+                ? q2L - 6 + (_d2 / PupilOffsetDivisor * Math.Cos(_angle2 * Math.PI / 180))
 	            : q2L - 6 + 10*Math.Cos(_angle2*Math.PI/180));
 
 			// Converts page coordinates to coordinates relative to the eyeball container.
