@@ -10,12 +10,12 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One test a job on a fresh stand-in page: a "Donation" heading and a #content table of three cells.
-public class JobTests
+// Each test runs on a fresh stand-in page: a "Donation" heading and a #content table of three cells.
+public class EyesFollowTests
 {
 	private const string Crossed = "13,13 43,13";
 
-	public JobTests()
+	public EyesFollowTests()
 	{
 		Page.Reset();
 		jQuery.FromHtml("<h3 style='top:100px;left:600px;width:300px'>Donation</h3>").AppendTo(Document.Body);
@@ -187,7 +187,7 @@ public class JobTests
 		Assert.Equal(0, jQuery.Select("div").Length);
 	}
 
-	// The rules the jobs rest on.
+	// The rules the eyes rest on: the Await chain, RandomOf and nested stares.
 
 	[Fact]
 	public void AwaitRunsStepsInOrderAWaitingStepHoldingTheRestUntilDoneAndSleepItsTime()
